@@ -1,0 +1,25 @@
+using UnityEngine;
+
+[System.Serializable]
+public class FaceDresser : MonoBehaviour {
+	public Material itsBaseMaterial = null;
+	public Material itsSymbolMaterial = null;
+
+	private Renderer itsRenderer = null;
+
+	public virtual void Awake () {
+		itsRenderer = renderer;
+		((Renderer)itsRenderer).material = itsBaseMaterial;
+	}
+
+	/// <summary>
+	/// The base material is applied in Awake; this only toggles between the two.
+	/// </summary>
+	public virtual void SetSymbolMode (bool theSymbolMode) {
+		if (theSymbolMode) {
+			((Renderer)itsRenderer).material = itsSymbolMaterial;
+		} else {
+			((Renderer)itsRenderer).material = itsBaseMaterial;
+		}
+	}
+}
