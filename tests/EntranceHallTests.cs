@@ -126,8 +126,13 @@ public class EntranceHallTests {
 		Play.Fresh();
 		Play.Begin(0);
 		Play.Press("Down", 0.2f);
-		Play.Press("Exit", 0.1f);
-		Assert.False(GameObject.Find("EntranceHall").audio.isPlaying);
+		GameObject theHall = GameObject.Find("EntranceHall");
+		theHall.GetComponent<ConsoleController>().itsConsoleSoundClip = new AudioClip("LongConsoleSound", 60);
+		theHall.SendMessage("ConsoleStart");
+		Assert.True(theHall.audio.isPlaying);
+		Play.Press("Exit", 0.2f);
+		Assert.False(theHall.audio.isPlaying);
+		Assert.True(GameObject.Find("FaderPlane").renderer.enabled);
 		EngineHost.Run(2);
 		Assert.False(EngineHost.IsRunning);
 		Assert.Contains("CurrentEntry\t2", File.ReadAllText(Play.itsPrefsPath));

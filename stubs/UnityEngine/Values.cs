@@ -26,15 +26,12 @@ namespace UnityEngine {
 			z = theZ;
 		}
 
-		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-
-		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 
 		public Vector3 normalized {
 			get {
-				float theLength = magnitude;
-				return (theLength < 1e-5f) ? zero : this * (1 / theLength);
+				float theLength = (float)Math.Sqrt(x * x + y * y + z * z);
+				return (theLength < 1e-5f) ? new Vector3(0, 0, 0) : this * (1 / theLength);
 			}
 		}
 
