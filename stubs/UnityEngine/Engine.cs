@@ -522,15 +522,9 @@ namespace UnityEngine {
 			}
 		}
 
-		/// <summary>The object goes with its children; its behaviours stop and their coroutines end.</summary>
+		/// <summary>A game object (the scripts destroy no lone component) goes with its children; its behaviours stop and their coroutines end.</summary>
 		internal static void DestroyNow (Object theObject) {
-			GameObject theGameObject = theObject as GameObject;
-			if (theGameObject == null) {
-				Component theComponent = (Component)theObject;
-				theComponent.isDestroyed = true;
-				theComponent.gameObject.itsComponents.Remove(theComponent);
-				return;
-			}
+			GameObject theGameObject = (GameObject)theObject;
 			if (theGameObject.isDestroyed) {
 				return;
 			}
