@@ -40,10 +40,11 @@ public class UserPrefsManager : MonoBehaviour {
 	/// slot has no such entry.
 	/// </summary>
 	public static int[] GetIntTable (string theKey) {
-		if (!PlayerPrefs.HasKey(CurrentKey(theKey))) {
+		string theText = GetStringEntry(theKey, null);
+		if (theText == null) {
 			return null;
 		}
-		return Array.ConvertAll(GetStringEntry(theKey, string.Empty).Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), int.Parse);
+		return Array.ConvertAll(theText.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), int.Parse);
 	}
 
 	public static void SetIntTable (string theKey, int[] theValues) {

@@ -153,10 +153,6 @@ namespace UnityEngine {
 			itsInts[theKey] = theValue;
 		}
 
-		public static bool HasKey (string theKey) {
-			return itsStrings.ContainsKey(theKey) || itsInts.ContainsKey(theKey);
-		}
-
 		public static void DeleteKey (string theKey) {
 			itsStrings.Remove(theKey);
 			itsInts.Remove(theKey);
@@ -237,7 +233,6 @@ namespace UnityEngine {
 			foreach (GameObject theObject in itsObjects.ToList()) {
 				DestroyNow(theObject);
 			}
-			itsObjects.Clear();
 			itsDestroyQueue.Clear();
 			itsCoroutines.Clear();
 			itsGuiRecord.Clear();
@@ -263,7 +258,6 @@ namespace UnityEngine {
 			List<GameObject> theTree = new List<GameObject>();
 			theObject.transform.Collect(theTree);
 			foreach (GameObject theMember in theTree) {
-				theMember.isLive = false;
 				itsObjects.Remove(theMember);
 			}
 			return theObject;
@@ -533,7 +527,6 @@ namespace UnityEngine {
 			theGameObject.transform.parent = null;
 			foreach (GameObject theMember in theTree) {
 				theMember.isDestroyed = true;
-				theMember.isLive = false;
 				theMember.itsComponents.ForEach(theComponent => theComponent.isDestroyed = true);
 			}
 			HashSet<GameObject> theGone = new HashSet<GameObject>(theTree);

@@ -42,7 +42,6 @@ namespace UnityEngine {
 
 	public sealed class GameObject : Object {
 		internal readonly List<Component> itsComponents = new List<Component>();
-		internal bool isLive;
 		internal bool isKept;
 		readonly Transform itsTransform;
 
@@ -50,7 +49,6 @@ namespace UnityEngine {
 		public GameObject (string theName) {
 			name = theName;
 			itsTransform = AddComponent<Transform>();
-			isLive = true;
 			EngineHost.itsObjects.Add(this);
 		}
 
