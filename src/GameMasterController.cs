@@ -1109,7 +1109,7 @@ public class GameMasterController : MonoBehaviour {
 			theRecordValue[0] = 0;
 			theRecordValue[1] = 1;
 			itsPlayerRankString = string.Empty;
-			itsPlayerRankDetString = " (0,0)";
+			itsPlayerRankDetString = " (0,1)";
 		}
 		UserPrefsManager.SetIntTable("01B04", theRecordValue);
 		return;

@@ -193,6 +193,9 @@ public class GameTests {
 		Play.Floor(1, "5 5 0 1 1 0 1 0 0 0", 5, 8, 2 + 8 + 64 * 2);
 		Play.Begin(1);
 		Assert.Contains("ExplosionPSound", Play.Heard);
+		EngineHost.Hold("r");
+		EngineHost.Run(0.1f);
+		Assert.Contains("\" (0,1)\"", Play.Screen);
 		EngineHost.Run(3);
 		Assert.True(GameObject.Find("EntranceHall"));
 		Assert.Equal("0 1", UserPrefsManager.GetStringEntry("01B04", null));
