@@ -9,7 +9,7 @@ public class BeamAction : MonoBehaviour {
 	private LineRenderer itsLineRenderer = null;
 
 	public virtual void Awake () {
-		itsLineRenderer = ((Component)this).GetComponent<LineRenderer>();
+		itsLineRenderer = GetComponent<LineRenderer>();
 	}
 
 	/// <summary>
@@ -18,16 +18,16 @@ public class BeamAction : MonoBehaviour {
 	public virtual IEnumerator Start () {
 		yield return new WaitForSeconds(0.1f);
 		
-		((Component)this).audio.Play();
-		((Renderer)itsLineRenderer).enabled = true;
+		audio.Play();
+		itsLineRenderer.enabled = true;
 		
 		yield return new WaitForSeconds(0.1f);
 
-		((Renderer)itsLineRenderer).enabled = false;
+		itsLineRenderer.enabled = false;
 
 		yield return null;
 		
-		Destroy(((Component)this).gameObject);
+		Destroy(gameObject);
 	}
 
 	/// <summary>
@@ -39,8 +39,8 @@ public class BeamAction : MonoBehaviour {
 		var endPosition = new Vector3();
 		var relation = new Vector3();
 
-		startPosition = ((Component)theStartCell).transform.position + Vector3.up;
-		endPosition = ((Component)theEndCell).transform.position + Vector3.up;
+		startPosition = theStartCell.transform.position + Vector3.up;
+		endPosition = theEndCell.transform.position + Vector3.up;
 		// If both cells share a position this is zero, so the offsets have no effect.
 		relation = (endPosition - startPosition).normalized;
 		

@@ -7,7 +7,7 @@ public class DummyPlayerAction : MonoBehaviour {
 
 	public virtual void Awake () {
 		// Survives the scene load so the face stays visible until the next scene's fader finishes.
-		DontDestroyOnLoad(((Component)this).gameObject);
+		DontDestroyOnLoad(gameObject);
 	}
 
 	public virtual void Start () {
@@ -19,7 +19,7 @@ public class DummyPlayerAction : MonoBehaviour {
 
 		if (theIntTable != null && 0 < theIntTable.Length) {
 			if (theIntTable[0] == 1) {
-				((Component)((Component)this).transform.Find("FacePlane")).renderer.material = itsSymbolMaterial;
+				transform.Find("FacePlane").renderer.material = itsSymbolMaterial;
 			}
 		}
 	}
@@ -32,10 +32,10 @@ public class DummyPlayerAction : MonoBehaviour {
 		// Waits a frame first so the new scene's FaderPlane exists.
 		theFaderRenderer = GameObject.Find("FaderPlane").renderer;
 		yield return new WaitForSeconds(0.9f);
-		while (((Renderer)theFaderRenderer).enabled) {
+		while (theFaderRenderer.enabled) {
 			yield return null;
 		}
 			
-		Destroy(((Component)this).gameObject);
+		Destroy(gameObject);
 	}
 }

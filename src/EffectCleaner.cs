@@ -13,7 +13,7 @@ public class EffectCleaner : MonoBehaviour {
 			
 		yield return new WaitForSeconds(1.0f);
 		
-		theAudioSource = ((Component)this).audio;
+		theAudioSource = audio;
 		
 		if (theAudioSource) {
 			while (theAudioSource.isPlaying) {
@@ -21,12 +21,12 @@ public class EffectCleaner : MonoBehaviour {
 			}
 		}
 		
-		theTransform = ((Component)this).transform;
+		theTransform = transform;
 		
 		while (0 < theTransform.childCount) {
 			yield return new WaitForSeconds(0.1f);
 		}
 				
-		Destroy(((Component)this).gameObject);
+		Destroy(gameObject);
 	}
 }

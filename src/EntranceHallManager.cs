@@ -57,7 +57,7 @@ public class EntranceHallManager : MonoBehaviour {
     Matrix4x4 itsGuiMatrix;
     public virtual void Awake ()  {
         Shader.WarmupAllShaders();
-        itsUserPrefsManager = ((UserPrefsManager)(GetComponent(typeof(UserPrefsManager))));
+        itsUserPrefsManager = GetComponent<UserPrefsManager>();
         itsCurrentEntry = 1;
         itsPhase = 0;
         itsHelpPage = 0;
@@ -97,7 +97,7 @@ public class EntranceHallManager : MonoBehaviour {
         // Default GUI matrix; ChangeGuiMatrix can replace it later.
         itsGuiMatrix = ScreenManager.GetGuiMatrix(Vector2.zero, 1, 0);
         yield return new WaitForSeconds(0.1f);
-        itsFader = ((FaderController)(transform.Find("MenuFader") as Component).GetComponent(typeof(FaderController)));
+        itsFader = transform.Find("MenuFader").GetComponent<FaderController>();
         itsFader.StartCoroutine_Auto(itsFader.FadeIn());
         // FaderController phase 2 means fade-in has finished; input is ignored until then.
         while (itsFader.RefPhase() != 2) {

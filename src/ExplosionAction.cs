@@ -12,7 +12,7 @@ public class ExplosionAction : MonoBehaviour {
 			
 		yield return new WaitForSeconds(0.45f);
 		
-		theAudioSource = ((Component)this).audio;
+		theAudioSource = audio;
 		
 		if (theAudioSource) {
 			while (theAudioSource.isPlaying) {
@@ -20,12 +20,12 @@ public class ExplosionAction : MonoBehaviour {
 			}
 		}
 		
-		theTransform = ((Component)this).transform;
+		theTransform = transform;
 		
 		while (0 < theTransform.childCount) {
 			yield return null;
 		}
 				
-		Destroy(((Component)this).gameObject);
+		Destroy(gameObject);
 	}
 }

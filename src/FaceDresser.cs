@@ -9,7 +9,7 @@ public class FaceDresser : MonoBehaviour {
 
 	public virtual void Awake () {
 		itsRenderer = renderer;
-		((Renderer)itsRenderer).material = itsBaseMaterial;
+		itsRenderer.material = itsBaseMaterial;
 	}
 
 	/// <summary>
@@ -17,9 +17,9 @@ public class FaceDresser : MonoBehaviour {
 	/// </summary>
 	public virtual void SetSymbolMode (bool theSymbolMode) {
 		if (theSymbolMode) {
-			((Renderer)itsRenderer).material = itsSymbolMaterial;
+			itsRenderer.material = itsSymbolMaterial;
 		} else {
-			((Renderer)itsRenderer).material = itsBaseMaterial;
+			itsRenderer.material = itsBaseMaterial;
 		}
 	}
 }

@@ -10,7 +10,7 @@ public class FaderController : MonoBehaviour {
 	private int itsPhase = 0;
 
 	public virtual void Awake () {
-		itsRenderer = ((Component)transform.Find("FaderPlane")).renderer;
+		itsRenderer = transform.Find("FaderPlane").renderer;
 		itsPhase = 0;
 		SetAlpha(1);
 	}

@@ -15,8 +15,8 @@ public class GameCellController : MonoBehaviour {
 	private int itsPlayerStatus = 0;
 
 	public virtual void Awake () {
-		itsFacePlane = ((Component)this).transform.Find("FacePlane");
-		itsMeshFilter = ((Component)itsFacePlane).GetComponent<MeshFilter>();
+		itsFacePlane = transform.Find("FacePlane");
+		itsMeshFilter = itsFacePlane.GetComponent<MeshFilter>();
 		itsPlayerStatus = 0;
 	}
 
@@ -102,8 +102,8 @@ public class GameCellController : MonoBehaviour {
 		
 		// Awake has not run in the editor, so the cached references are fetched again here.
 		if (!Application.isPlaying) {
-			itsFacePlane = ((Component)this).transform.Find("FacePlane");
-			itsMeshFilter = ((Component)itsFacePlane).GetComponent<MeshFilter>();
+			itsFacePlane = transform.Find("FacePlane");
+			itsMeshFilter = itsFacePlane.GetComponent<MeshFilter>();
 		}
 
 		itsMeshFilter.mesh = itsMeshTable[theMeshId];

@@ -127,7 +127,7 @@ public class GameMasterController : MonoBehaviour {
 		itsGuiMatrix = ScreenManager.GetGuiMatrix(Vector2.zero, 1, 0);
 		yield return null;
 		itsPhase = 1;
-		itsFaderController = (this.transform.Find("MapFader").gameObject).GetComponent(typeof(FaderController)) as FaderController;
+		itsFaderController = this.transform.Find("MapFader").GetComponent<FaderController>();
 		itsFaderController.StartCoroutine_Auto(itsFaderController.FadeIn());
 		// The fixed wait lets the fade get going before its phase is polled. Otherwise the loop
 		// below could see a stale phase and end at once.

@@ -22,7 +22,7 @@ public class TitleActor1Motor : MonoBehaviour {
 			itsTransform.position = thePosition;
 		}
 		itsRenderer = renderer;
-		((Renderer)itsRenderer).enabled = false;
+		itsRenderer.enabled = false;
 		itsSpeed = 0;
 		// Idle timer: any phase other than 1 pushes release 180 seconds further out, so the walk
 		// starts only after 180 unbroken seconds in phase 1.
@@ -41,24 +41,24 @@ public class TitleActor1Motor : MonoBehaviour {
 		yield return new WaitForSeconds(0.5f);
 		
 		while (true) {
-			((Renderer)itsRenderer).material = itsMaterialR;
-			((Renderer)itsRenderer).enabled = true;
+			itsRenderer.material = itsMaterialR;
+			itsRenderer.enabled = true;
 			itsSpeed = 2;
 			// Checked every 0.1 seconds, so the figure can overshoot 15 by up to about 0.2 units
 			// before it is hidden.
 			while (itsTransform.position.x < 15) {
 				yield return new WaitForSeconds(0.1f);
 			}
-			((Renderer)itsRenderer).enabled = false;
+			itsRenderer.enabled = false;
 			itsSpeed = 0;
 			yield return new WaitForSeconds(15);
-			((Renderer)itsRenderer).material = itsMaterialL;
-			((Renderer)itsRenderer).enabled = true;
+			itsRenderer.material = itsMaterialL;
+			itsRenderer.enabled = true;
 			itsSpeed = -2;
 			while (-15 < itsTransform.position.x) {
 				yield return new WaitForSeconds(0.1f);
 			}
-			((Renderer)itsRenderer).enabled = false;
+			itsRenderer.enabled = false;
 			itsSpeed = 0;
 			yield return new WaitForSeconds(15);
 		}

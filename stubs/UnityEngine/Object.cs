@@ -109,10 +109,6 @@ namespace UnityEngine {
 			return itsGameObject.GetComponent<T>();
 		}
 
-		public Component GetComponent (Type theType) {
-			return itsGameObject.GetComponent(theType);
-		}
-
 		public void SendMessage (string theMethodName) {
 			itsGameObject.SendMessage(theMethodName);
 		}
