@@ -52,7 +52,7 @@ public class EntranceHallManager : MonoBehaviour {
     string itsPlayerPointString;
     string itsPlayerLifeString;
     string itsPlayerPowerString;
-    string itsPlayerStepStriing;
+    string itsPlayerStepString;
     bool isTopLevelRecord;
     Matrix4x4 itsGuiMatrix;
     public virtual void Awake ()  {
@@ -65,7 +65,7 @@ public class EntranceHallManager : MonoBehaviour {
         itsPageStringLt = "page :";
     }
     public virtual IEnumerator Start ()  {
-        FaderController itsFader;
+        FaderController theFader;
         int i;
         itsVersionText = itsVersionTextData.text;
         // A positive "Scene" value means the player came back from the game scene, so the console
@@ -97,10 +97,10 @@ public class EntranceHallManager : MonoBehaviour {
         // Default GUI matrix; ChangeGuiMatrix can replace it later.
         itsGuiMatrix = ScreenManager.GetGuiMatrix(Vector2.zero, 1, 0);
         yield return new WaitForSeconds(0.1f);
-        itsFader = transform.Find("MenuFader").GetComponent<FaderController>();
-        itsFader.StartCoroutine_Auto(itsFader.FadeIn());
+        theFader = transform.Find("MenuFader").GetComponent<FaderController>();
+        theFader.StartCoroutine_Auto(theFader.FadeIn());
         // FaderController phase 2 means fade-in has finished; input is ignored until then.
-        while (itsFader.RefPhase() != 2) {
+        while (theFader.RefPhase() != 2) {
             yield return new WaitForSeconds(0.1f);
         }
         // Clears buttons held during the fade so they don't act on the menu on its first frame.
@@ -121,9 +121,9 @@ public class EntranceHallManager : MonoBehaviour {
             isConsoleActive = false;
             SendMessage("ConsoleStop");
         }
-        itsFader.StartCoroutine_Auto(itsFader.FadeOut());
+        theFader.StartCoroutine_Auto(theFader.FadeOut());
         // Waits for fader phase 0, the end of fade-out, before loading or quitting.
-        while (itsFader.RefPhase() != 0) {
+        while (theFader.RefPhase() != 0) {
             yield return new WaitForSeconds(0.1f);
         }
         if ((itsPhase == 7)) {
@@ -264,7 +264,7 @@ public class EntranceHallManager : MonoBehaviour {
             GUI.Label(new Rect(20, 320, 185, 15), "持ち上げ可能", itsLabelStyle);
             GUI.Label(new Rect(5, 335, 175, 30), itsPlayerPowerString, itsConsoleStyle);
             GUI.Label(new Rect(20, 370, 185, 15), "歩いた距離", itsLabelStyle);
-            GUI.Label(new Rect(5, 385, 175, 30), itsPlayerStepStriing, itsConsoleStyle);
+            GUI.Label(new Rect(5, 385, 175, 30), itsPlayerStepString, itsConsoleStyle);
         }
         GUI.EndGroup();
         // Version text is shown only in phases 1 to 5.
@@ -455,17 +455,17 @@ public class EntranceHallManager : MonoBehaviour {
     /// keep their old values, which are not drawn.
     /// </summary>
     void GetPlayerInfo ()  {
-        int[] theIntTable1;
-        theIntTable1 = UserPrefsManager.GetIntTable("02B02");
-        if ((theIntTable1 != null)) {
-            if ((2 <= theIntTable1.Length)) {
+        int[] theIntTable;
+        theIntTable = UserPrefsManager.GetIntTable("02B02");
+        if ((theIntTable != null)) {
+            if ((2 <= theIntTable.Length)) {
                 isPlayerInfoActive = true;
-                itsMapLevelString = (theIntTable1[0].ToString() + " 階");
-                itsTopLevelString = (theIntTable1[1].ToString() + " 階");
+                itsMapLevelString = (theIntTable[0].ToString() + " 階");
+                itsTopLevelString = (theIntTable[1].ToString() + " 階");
                 // A table with only 2 values counts as a record, so the best floor is drawn
                 // bright.
-                if ((3 <= theIntTable1.Length)) {
-                    if ((theIntTable1[1] == theIntTable1[2])) {
+                if ((3 <= theIntTable.Length)) {
+                    if ((theIntTable[1] == theIntTable[2])) {
                         isTopLevelRecord = true;
                     }
                     else {
@@ -475,26 +475,26 @@ public class EntranceHallManager : MonoBehaviour {
                 else {
                     isTopLevelRecord = true;
                 }
-                theIntTable1 = UserPrefsManager.GetIntTable("01B02");
-                if ((theIntTable1 != null)) {
+                theIntTable = UserPrefsManager.GetIntTable("01B02");
+                if ((theIntTable != null)) {
                     // Needs at least 9 values because indices 4 to 8 are read; shorter or missing
                     // tables fall back to starting defaults.
-                    if ((9 <= theIntTable1.Length)) {
-                        itsPlayerLevelString = (theIntTable1[4].ToString() + " 階");
+                    if ((9 <= theIntTable.Length)) {
+                        itsPlayerLevelString = (theIntTable[4].ToString() + " 階");
                         // Shown as remaining out of 100; for example a stored 30 displays "70 /
                         // 100". Life works the same way out of 10.
-                        itsPlayerPointString = (((100 - theIntTable1[5]).ToString() + " / 100"));
-                        itsPlayerLifeString = (((10 - theIntTable1[6]).ToString() + " / 10"));
+                        itsPlayerPointString = (((100 - theIntTable[5]).ToString() + " / 100"));
+                        itsPlayerLifeString = (((10 - theIntTable[6]).ToString() + " / 10"));
                         // Stored value times 0.2 with one decimal; for example 7 displays "1.4 回".
-                        itsPlayerPowerString = (((theIntTable1[7] * 0.2f).ToString("F1") + " 回"));
-                        itsPlayerStepStriing = (theIntTable1[8].ToString() + " 歩");
+                        itsPlayerPowerString = (((theIntTable[7] * 0.2f).ToString("F1") + " 回"));
+                        itsPlayerStepString = (theIntTable[8].ToString() + " 歩");
                     }
                     else {
                         itsPlayerLevelString = "1 階";
                         itsPlayerPointString = "100 / 100";
                         itsPlayerLifeString = "0 / 10";
                         itsPlayerPowerString = "0.0 回";
-                        itsPlayerStepStriing = "0 歩";
+                        itsPlayerStepString = "0 歩";
                     }
                 }
                 else {
@@ -502,14 +502,14 @@ public class EntranceHallManager : MonoBehaviour {
                     itsPlayerPointString = "100 / 100";
                     itsPlayerLifeString = "0 / 10";
                     itsPlayerPowerString = "0.0 回";
-                    itsPlayerStepStriing = "0 歩";
+                    itsPlayerStepString = "0 歩";
                 }
-                theIntTable1 = UserPrefsManager.GetIntTable("01B04");
-                if ((theIntTable1 != null)) {
+                theIntTable = UserPrefsManager.GetIntTable("01B04");
+                if ((theIntTable != null)) {
                     // Rank needs both values; otherwise the header rank lines are empty strings.
-                    if ((2 <= theIntTable1.Length)) {
-                        itsPlayerRankString = RankStringProvider.GetRankString(theIntTable1[0]);
-                        itsPlayerRankDetString = ((((((((RankStringProvider.GetRankString(theIntTable1[0]) + " (")) + theIntTable1[0]) + ",")) + theIntTable1[1]) + ")"));
+                    if ((2 <= theIntTable.Length)) {
+                        itsPlayerRankString = RankStringProvider.GetRankString(theIntTable[0]);
+                        itsPlayerRankDetString = ((((((((RankStringProvider.GetRankString(theIntTable[0]) + " (")) + theIntTable[0]) + ",")) + theIntTable[1]) + ")"));
                     }
                     else {
                         itsPlayerRankString = string.Empty;

@@ -372,7 +372,7 @@ public class GameMasterController : MonoBehaviour {
 		int theMapLevel;
 		int[] theRecordValue;
 		int theRecordLevel;
-		int theRecordLevel2;
+		int theDeathCount;
 		theMapLevel = itsMapLevelManager.RefRecordedLevel();
 		// The rank goes up only when the recorded level passes the one already held. A nonzero
 		// death count is cleared first, so clean progress is needed before the rank number
@@ -381,16 +381,16 @@ public class GameMasterController : MonoBehaviour {
 			theRecordValue = UserPrefsManager.GetIntTable("01B04");
 			if (theRecordValue != null && 2 <= theRecordValue.Length) {
 				theRecordLevel = theRecordValue[0];
-				theRecordLevel2 = theRecordValue[1];
-				if (theRecordLevel2 == 0) {
+				theDeathCount = theRecordValue[1];
+				if (theDeathCount == 0) {
 					theRecordLevel ++;
 					theRecordValue[0] = theRecordLevel;
 				}else{
-					theRecordLevel2 = 0;
-					theRecordValue[1] = theRecordLevel2;
+					theDeathCount = 0;
+					theRecordValue[1] = theDeathCount;
 				}
 				itsPlayerRankString = RankStringProvider.GetRankString(theRecordLevel);
-				itsPlayerRankDetString = RankStringProvider.GetRankString(theRecordLevel) + " ("+theRecordLevel+","+theRecordLevel2+")";
+				itsPlayerRankDetString = RankStringProvider.GetRankString(theRecordLevel) + " ("+theRecordLevel+","+theDeathCount+")";
 			}else{
 				theRecordValue = new int[2];
 				theRecordValue[0] = 0;
