@@ -3,15 +3,11 @@ using UnityEngine;
 [System.Serializable]
 public class MapGenerator : MonoBehaviour
 {
-  public MapGenerator()
-  {
-  }
-
   public virtual int[] GenerateMap(int theLevel)
   {
     int[] mapTable = null;
     int[] orderTable = null;
-    int position = default(int);
+    int position;
     // The map is 24×24 = 576 cells stored row by row, X major; orderTable lists cell indices still
     // free for random placement.
     mapTable = new int[576];
@@ -55,21 +51,20 @@ public class MapGenerator : MonoBehaviour
         // 576 minus 36 portal cells is 540, and the largest case is 4 + 48 + 4·5·4 + 1 = 133.
         position = MapObject(mapTable, orderTable, position, 4, 9);
         position = MapObject(mapTable, orderTable, position, 48, 514);
-        int level = theLevel;
-        if (level == 1)
+        if (theLevel == 1)
           position = MapEnemies(mapTable, orderTable, position, 20, 1);
-        else if (level == 2)
+        else if (theLevel == 2)
         {
           position = MapEnemies(mapTable, orderTable, position, 10, 1);
           position = MapEnemies(mapTable, orderTable, position, 10, 2);
         }
-        else if (level == 3)
+        else if (theLevel == 3)
         {
           position = MapEnemies(mapTable, orderTable, position, 7, 1);
           position = MapEnemies(mapTable, orderTable, position, 7, 2);
           position = MapEnemies(mapTable, orderTable, position, 6, 3);
         }
-        else if (level == 4)
+        else if (theLevel == 4)
         {
           position = MapEnemies(mapTable, orderTable, position, 5, 1);
           position = MapEnemies(mapTable, orderTable, position, 5, 2);
@@ -129,7 +124,7 @@ public class MapGenerator : MonoBehaviour
   /// </summary>
   private void MakePortal(int[] theMapTable, int[] theOrderTable, int theIndexX, int theIndexZ, bool theUpFlag)
   {
-    SetFirmCell(theMapTable, theOrderTable, PosToIndex(theIndexX, theIndexZ), !theUpFlag ? 25 : 17);
+    SetFirmCell(theMapTable, theOrderTable, PosToIndex(theIndexX, theIndexZ), theUpFlag ? 17 : 25);
     SetFirmCell(theMapTable, theOrderTable, PosToIndex(theIndexX - 1, theIndexZ), 513);
     SetFirmCell(theMapTable, theOrderTable, PosToIndex(theIndexX + 1, theIndexZ), 513);
     SetFirmCell(theMapTable, theOrderTable, PosToIndex(theIndexX, theIndexZ - 1), 513);
@@ -158,10 +153,10 @@ public class MapGenerator : MonoBehaviour
   /// </summary>
   private void RandomOrder(int[] theOrderTable)
   {
-    int swap = default(int);
-    int front = default(int);
-    int last = default(int);
-    int target = default(int);
+    int swap;
+    int front;
+    int last;
+    int target;
     front = 0;
     last = theOrderTable.Length - 1;
     for (; 9999999 <= theOrderTable[last]; last = last - 1)
@@ -199,7 +194,7 @@ public class MapGenerator : MonoBehaviour
   /// </summary>
   private int MapEnemies(int[] theMapTable, int[] theOrderTable, int theStartPos, int theLength, int theType)
   {
-    int position = default(int);
+    int position;
     position = MapObject(theMapTable, theOrderTable, theStartPos, theLength, 2 + theType * 8);
     position = MapObject(theMapTable, theOrderTable, position, theLength, 66 + theType * 8);
     position = MapObject(theMapTable, theOrderTable, position, theLength, 130 + theType * 8);
@@ -209,8 +204,8 @@ public class MapGenerator : MonoBehaviour
 
   private int MapObject(int[] theMapTable, int[] theOrderTable, int theStartPos, int theLength, int theValue)
   {
-    int index = default(int);
-    int endPos = default(int);
+    int index;
+    int endPos;
     endPos = theStartPos + theLength;
     index = theStartPos;
     for (; index < endPos; index = index + 1)
@@ -226,9 +221,9 @@ public class MapGenerator : MonoBehaviour
   private bool LuckyTest(int theLevel)
   {
     int[] luckTable = null;
-    int nextLevel = default(int);
-    int luckCount = default(int);
-    bool lucky = default(bool);
+    int nextLevel;
+    int luckCount;
+    bool lucky;
     lucky = false;
     luckTable = UserPrefsManager.GetIntTable("02B03");
     if (luckTable != null)

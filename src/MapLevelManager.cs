@@ -13,14 +13,6 @@ public class MapLevelManager : MonoBehaviour
   private int itsHighLevel;
   private int itsRecordedLevel;
 
-  public MapLevelManager()
-  {
-  }
-
-  static MapLevelManager()
-  {
-  }
-
   public virtual void Awake()
   {
     if (itsPrefsKey == null)
@@ -50,14 +42,14 @@ public class MapLevelManager : MonoBehaviour
   {
     int[] table = null;
     GameCellController cell = null;
-    int cellClass = default(int);
-    int cellType = default(int);
-    int direction = default(int);
-    bool fogMode = default(bool);
-    int code = default(int);
-    int posX = default(int);
-    int posZ = default(int);
-    int index = default(int);
+    int cellClass;
+    int cellType;
+    int direction;
+    bool fogMode;
+    int code;
+    int posX;
+    int posZ;
+    int index;
     if (theResumeFlag)
     {
       // Resuming copies the checkpoint written by LevelRecord back over the live level entry and
@@ -229,9 +221,9 @@ public class MapLevelManager : MonoBehaviour
   {
     int[] mapTable = null;
     GameCellController cell = null;
-    int posX = default(int);
-    int posZ = default(int);
-    int index = default(int);
+    int posX;
+    int posZ;
+    int index;
     mapTable = new int[576];
     index = 0;
     posX = 1;
@@ -243,7 +235,7 @@ public class MapLevelManager : MonoBehaviour
         cell = PosToCell(theGameTable, posX, posZ);
         // Packs each cell as class + type·8 + direction·64 + fog·512; class, type and direction
         // must each stay in 0..7 to survive the unpacking in LevelLoad.
-        mapTable[index] = cell.itsClass + cell.itsType * 8 + cell.itsDirection * 64 + (!cell.itsFogMode ? 0 : 512);
+        mapTable[index] = cell.itsClass + cell.itsType * 8 + cell.itsDirection * 64 + (cell.itsFogMode ? 512 : 0);
         index = index + 1;
       }
     }

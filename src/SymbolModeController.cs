@@ -6,10 +6,6 @@ public class SymbolModeController : MonoBehaviour
   private bool itsSymbolMode;
   private int[] itsPrefsTable;
 
-  public SymbolModeController()
-  {
-  }
-
   /// <summary>
   /// Pref 03A01 is a five-entry table whose slot 0 is the symbol mode flag; a missing or short
   /// table is reset to all zeros and saved.
@@ -57,7 +53,7 @@ public class SymbolModeController : MonoBehaviour
     {
       itsSymbolMode = !itsSymbolMode;
       BroadcastMessage("SetSymbolMode", itsSymbolMode);
-      itsPrefsTable[0] = !itsSymbolMode ? 0 : 1;
+      itsPrefsTable[0] = itsSymbolMode ? 1 : 0;
       UserPrefsManager.SetIntTable("03A01", itsPrefsTable);
     }
   }
