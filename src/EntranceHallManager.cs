@@ -71,7 +71,7 @@ public class EntranceHallManager : MonoBehaviour {
         // A positive "Scene" value means the player came back from the game scene, so the console
         // starts at once and the opening sound is skipped; the value is reset to 0 so a later
         // fresh launch plays the opening again.
-        if ((0 < UserPrefsManager.GetIntEntry("Scene", -1))) {
+        if (0 < UserPrefsManager.GetIntEntry("Scene", -1)) {
             UserPrefsManager.SetIntEntry("Scene", 0);
             UserPrefsManager.SaveEntries();
             isConsoleActive = true;
@@ -87,7 +87,7 @@ public class EntranceHallManager : MonoBehaviour {
         while (i < 10) {
             itsEntryName[i] = itsUserPrefsManager.GetStringIndexed(i, "EntryName");
             // An empty stored name is shown as "nameless" so every slot row has visible text.
-            if ((itsEntryName[i].Length < 1)) {
+            if (itsEntryName[i].Length < 1) {
                 itsEntryName[i] = "nameless";
             }
             ++i;
@@ -105,7 +105,7 @@ public class EntranceHallManager : MonoBehaviour {
         }
         // Clears buttons held during the fade so they don't act on the menu on its first frame.
         Input.ResetInputAxes();
-        if ((!isConsoleActive)) {
+        if (!isConsoleActive) {
             isConsoleActive = true;
             SendMessage("ConsoleStart");
         }
@@ -117,7 +117,7 @@ public class EntranceHallManager : MonoBehaviour {
         }
         // Phase 9 is quit, so the console is stopped before the fade-out; on start (7) it is left
         // running.
-        if ((itsPhase == 9)) {
+        if (itsPhase == 9) {
             isConsoleActive = false;
             SendMessage("ConsoleStop");
         }
@@ -126,13 +126,13 @@ public class EntranceHallManager : MonoBehaviour {
         while (theFader.RefPhase() != 0) {
             yield return new WaitForSeconds(0.1f);
         }
-        if ((itsPhase == 7)) {
+        if (itsPhase == 7) {
             // Phase 8 keeps Update and OnGUI inactive while the level loads.
             itsPhase = 8;
             // Only writes "nameless" to prefs when the stored name differs, so an unchanged name
             // causes no write.
-            if ((itsEntryName[itsCurrentEntry] == "nameless")) {
-                if ((UserPrefsManager.GetStringEntry("EntryName", string.Empty) != "nameless")) {
+            if (itsEntryName[itsCurrentEntry] == "nameless") {
+                if (UserPrefsManager.GetStringEntry("EntryName", string.Empty) != "nameless") {
                     UserPrefsManager.SetStringEntry("EntryName", "nameless");
                 }
             }
@@ -163,7 +163,7 @@ public class EntranceHallManager : MonoBehaviour {
             // A "Void" press ends this frame's input handling, so no other button is read in the
             // same frame.
             if (Input.GetButtonDown("Void")) {
-                return ;
+                return;
             }
             // The if-else chain gives a fixed priority: Exit, then Lift, then Up, then Down; only
             // one acts per frame.
@@ -178,7 +178,7 @@ public class EntranceHallManager : MonoBehaviour {
                     if (Input.GetButtonDown("Up")) {
                         // Selection stays within slots 1 to 9 and never wraps; each move saves the
                         // current slot and reloads the side panel.
-                        if ((1 < itsCurrentEntry)) {
+                        if (1 < itsCurrentEntry) {
                             audio.PlayOneShot(itsSelectSoundClip, itsSelectSoundVolume);
                             --itsCurrentEntry;
                             itsUserPrefsManager.SetCurrentEntry(itsCurrentEntry);
@@ -186,7 +186,7 @@ public class EntranceHallManager : MonoBehaviour {
                         }
                     }
                     else {
-                        if ((Input.GetButtonDown("Down") && (itsCurrentEntry < 9))) {
+                        if (Input.GetButtonDown("Down") && (itsCurrentEntry < 9)) {
                             audio.PlayOneShot(itsSelectSoundClip, itsSelectSoundVolume);
                             ++itsCurrentEntry;
                             itsUserPrefsManager.SetCurrentEntry(itsCurrentEntry);
@@ -201,10 +201,10 @@ public class EntranceHallManager : MonoBehaviour {
         // already empty, so it becomes "nameless" and the list returns. Example: "Bob" takes 3
         // steps of 0.1 s, then 0.5 s, before phase 1.
         case 4:
-            if ((itsWaitTime < Time.time)) {
-                if ((0 < itsEntryName[itsCurrentEntry].Length)) {
+            if (itsWaitTime < Time.time) {
+                if (0 < itsEntryName[itsCurrentEntry].Length) {
                     itsEntryName[itsCurrentEntry] = itsEntryName[itsCurrentEntry].Substring(0, (itsEntryName[itsCurrentEntry].Length - 1));
-                    if ((0 < itsEntryName[itsCurrentEntry].Length)) {
+                    if (0 < itsEntryName[itsCurrentEntry].Length) {
                         itsWaitTime = (Time.time + 0.1f);
                     }
                     else {
@@ -235,8 +235,8 @@ public class EntranceHallManager : MonoBehaviour {
         // area uses x 0 to 600.
         GUI.BeginGroup(new Rect(600, 0, 200, 555));
         GUI.DrawTexture(new Rect(0, 0, 200, 555), itsConsolePicture);
-        if ((isConsoleActive && isPlayerInfoActive)) {
-            if ((itsPhase == 1)) {
+        if (isConsoleActive && isPlayerInfoActive) {
+            if (itsPhase == 1) {
                 // Holding R on the slot list shows the rank with its two raw numbers; in every
                 // other phase the plain rank is shown.
                 if (Input.GetKey(KeyCode.R)) {
@@ -254,7 +254,7 @@ public class EntranceHallManager : MonoBehaviour {
             GUI.Label(new Rect(5, 55, 175, 30), itsMapLevelString, itsConsoleStyle);
             GUI.Label(new Rect(20, 90, 185, 15), "最高到達", itsLabelStyle);
             // Best floor is drawn dim when table entry 2 differs from entry 1 (see GetPlayerInfo).
-            GUI.Label(new Rect(5, 105, 175, 30), itsTopLevelString, ((isTopLevelRecord) ? itsConsoleStyle : itsConsoleDimStyle));
+            GUI.Label(new Rect(5, 105, 175, 30), itsTopLevelString, isTopLevelRecord ? itsConsoleStyle : itsConsoleDimStyle);
             GUI.Label(new Rect(20, 170, 185, 15), "プレイヤーレベル", itsLabelStyle);
             GUI.Label(new Rect(5, 185, 175, 30), itsPlayerLevelString, itsConsoleStyle);
             GUI.Label(new Rect(20, 220, 185, 15), "次のレベルまで", itsLabelStyle);
@@ -268,13 +268,13 @@ public class EntranceHallManager : MonoBehaviour {
         }
         GUI.EndGroup();
         // Version text is shown only in phases 1 to 5.
-        if (((0 < itsPhase) && (itsPhase < 6))) {
+        if ((0 < itsPhase) && (itsPhase < 6)) {
             GUI.Label(new Rect(450, 125, 150, 20), itsVersionText, itsVersionStyle);
         }
         switch (itsPhase) {
         case 1:
-            for (i = 1; (i < 10); ++i) {
-                if ((i == itsCurrentEntry)) {
+            for (i = 1; i < 10; ++i) {
+                if (i == itsCurrentEntry) {
                     // Rows sit 28 units apart starting at y 150 for slot 1 (1 * 28 + 122); slot 9
                     // is at y 374.
                     GUI.Label(new Rect(80, ((i * 28) + 122), 20, 25), ">", itsHiliteStyle);
@@ -301,8 +301,8 @@ public class EntranceHallManager : MonoBehaviour {
             }
             break;
         case 2:
-            for (i = 1; (i < 10); ++i) {
-                if ((i == itsCurrentEntry)) {
+            for (i = 1; i < 10; ++i) {
+                if (i == itsCurrentEntry) {
                     GUI.Label(new Rect(80, ((i * 28) + 122), 20, 25), "?", itsHiliteStyle);
                     GUI.Label(new Rect(100, ((i * 28) + 122), 40, 25), i.ToString("D"), itsHiliteStyle);
                     GUI.DrawTexture(new Rect(130, ((i * 28) + 122), 420, 25), itsEditFieldPicture);
@@ -317,7 +317,7 @@ public class EntranceHallManager : MonoBehaviour {
             }
             if (GUI.Button(new Rect(400, 450, 80, 25), "変更終了", itsButtonStyle)) {
                 // An empty name is stored as "nameless" and never saved as an empty string.
-                if ((itsEntryName[itsCurrentEntry].Length < 1)) {
+                if (itsEntryName[itsCurrentEntry].Length < 1) {
                     itsEntryName[itsCurrentEntry] = "nameless";
                 }
                 // Writes to the current entry's "EntryName" key; UserPrefsManager picks the slot
@@ -329,8 +329,8 @@ public class EntranceHallManager : MonoBehaviour {
             GUI.Label(new Rect(150, 420, 400, 20), "名前を入力して下さい。（20文字まで）", itsMessageStyle);
             break;
         case 3:
-            for (i = 1; (i < 10); ++i) {
-                if ((i == itsCurrentEntry)) {
+            for (i = 1; i < 10; ++i) {
+                if (i == itsCurrentEntry) {
                     GUI.Label(new Rect(80, ((i * 28) + 122), 20, 25), ">", itsHiliteStyle);
                     GUI.Label(new Rect(100, ((i * 28) + 122), 40, 25), i.ToString("D"), itsHiliteStyle);
                     GUI.Label(new Rect(140, ((i * 28) + 122), 420, 25), itsEntryName[i], itsHiliteStyle);
@@ -353,8 +353,8 @@ public class EntranceHallManager : MonoBehaviour {
             }
             break;
         case 4:
-            for (i = 1; (i < 10); ++i) {
-                if ((i == itsCurrentEntry)) {
+            for (i = 1; i < 10; ++i) {
+                if (i == itsCurrentEntry) {
                     GUI.Label(new Rect(80, ((i * 28) + 122), 20, 25), ">", itsHiliteStyle);
                     GUI.Label(new Rect(100, ((i * 28) + 122), 40, 25), i.ToString("D"), itsHiliteStyle);
                     GUI.Label(new Rect(140, ((i * 28) + 122), 480, 25), itsEntryName[i], itsHiliteStyle);
@@ -369,7 +369,7 @@ public class EntranceHallManager : MonoBehaviour {
             GUI.Label(new Rect(20, 145, 560, 400), itsHelpString, itsHelpStyle);
             GUI.Label(new Rect(14, 555, 72, 25), itsPageStringLt, itsPageLtStyle);
             GUI.Label(new Rect(14, 555, 72, 25), itsPageStringRt, itsPageRtStyle);
-            if ((0 < itsHelpPage)) {
+            if (0 < itsHelpPage) {
                 if (GUI.Button(new Rect(125, 555, 80, 25), "‖＜ 先頭", itsButtonStyle)) {
                     itsHelpPage = 0;
                     GetHelpString();
@@ -385,7 +385,7 @@ public class EntranceHallManager : MonoBehaviour {
             }
             // Forward buttons appear only before the last page; at the ends, blank images take the
             // place of the hidden buttons.
-            if ((itsHelpPage < (itsHelpTexts.Length - 1))) {
+            if (itsHelpPage < (itsHelpTexts.Length - 1)) {
                 if (GUI.Button(new Rect(305, 555, 80, 25), "次 ＞", itsButtonStyle)) {
                     ++itsHelpPage;
                     GetHelpString();
@@ -447,7 +447,7 @@ public class EntranceHallManager : MonoBehaviour {
     void GetHelpString ()  {
         itsHelpString = itsHelpTexts[itsHelpPage].text;
         // Page counter is 1-based, for example page index 0 of 3 texts reads "1 / 3".
-        itsPageStringRt = (((((itsHelpPage + 1).ToString("D") + " / ")) + itsHelpTexts.Length.ToString("D")));
+        itsPageStringRt = (itsHelpPage + 1).ToString("D") + " / " + itsHelpTexts.Length.ToString("D");
     }
     /// <summary>
     /// Fills the side-panel strings for the current slot. The panel shows only when table "02B02"
@@ -457,15 +457,15 @@ public class EntranceHallManager : MonoBehaviour {
     void GetPlayerInfo ()  {
         int[] theIntTable;
         theIntTable = UserPrefsManager.GetIntTable("02B02");
-        if ((theIntTable != null)) {
-            if ((2 <= theIntTable.Length)) {
+        if (theIntTable != null) {
+            if (2 <= theIntTable.Length) {
                 isPlayerInfoActive = true;
                 itsMapLevelString = (theIntTable[0].ToString() + " 階");
                 itsTopLevelString = (theIntTable[1].ToString() + " 階");
                 // A table with only 2 values counts as a record, so the best floor is drawn
                 // bright.
-                if ((3 <= theIntTable.Length)) {
-                    if ((theIntTable[1] == theIntTable[2])) {
+                if (3 <= theIntTable.Length) {
+                    if (theIntTable[1] == theIntTable[2]) {
                         isTopLevelRecord = true;
                     }
                     else {
@@ -476,17 +476,17 @@ public class EntranceHallManager : MonoBehaviour {
                     isTopLevelRecord = true;
                 }
                 theIntTable = UserPrefsManager.GetIntTable("01B02");
-                if ((theIntTable != null)) {
+                if (theIntTable != null) {
                     // Needs at least 9 values because indices 4 to 8 are read; shorter or missing
                     // tables fall back to starting defaults.
-                    if ((9 <= theIntTable.Length)) {
+                    if (9 <= theIntTable.Length) {
                         itsPlayerLevelString = (theIntTable[4].ToString() + " 階");
                         // Shown as remaining out of 100; for example a stored 30 displays "70 /
                         // 100". Life works the same way out of 10.
-                        itsPlayerPointString = (((100 - theIntTable[5]).ToString() + " / 100"));
-                        itsPlayerLifeString = (((10 - theIntTable[6]).ToString() + " / 10"));
+                        itsPlayerPointString = (100 - theIntTable[5]).ToString() + " / 100";
+                        itsPlayerLifeString = (10 - theIntTable[6]).ToString() + " / 10";
                         // Stored value times 0.2 with one decimal; for example 7 displays "1.4 回".
-                        itsPlayerPowerString = (((theIntTable[7] * 0.2f).ToString("F1") + " 回"));
+                        itsPlayerPowerString = (theIntTable[7] * 0.2f).ToString("F1") + " 回";
                         itsPlayerStepString = (theIntTable[8].ToString() + " 歩");
                     }
                     else {
@@ -505,11 +505,11 @@ public class EntranceHallManager : MonoBehaviour {
                     itsPlayerStepString = "0 歩";
                 }
                 theIntTable = UserPrefsManager.GetIntTable("01B04");
-                if ((theIntTable != null)) {
+                if (theIntTable != null) {
                     // Rank needs both values; otherwise the header rank lines are empty strings.
-                    if ((2 <= theIntTable.Length)) {
+                    if (2 <= theIntTable.Length) {
                         itsPlayerRankString = RankStringProvider.GetRankString(theIntTable[0]);
-                        itsPlayerRankDetString = ((((((((RankStringProvider.GetRankString(theIntTable[0]) + " (")) + theIntTable[0]) + ",")) + theIntTable[1]) + ")"));
+                        itsPlayerRankDetString = RankStringProvider.GetRankString(theIntTable[0]) + " (" + theIntTable[0] + "," + theIntTable[1] + ")";
                     }
                     else {
                         itsPlayerRankString = string.Empty;
