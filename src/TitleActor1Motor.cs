@@ -14,11 +14,11 @@ public class TitleActor1Motor : MonoBehaviour {
 
 	public virtual IEnumerator Start () {
 		itsTransform = transform;
-		int centerX = -15;
+		int theStartX = -15;
 		
 		{
 			Vector3 thePosition = itsTransform.position;
-			thePosition.x = centerX;
+			thePosition.x = theStartX;
 			itsTransform.position = thePosition;
 		}
 		itsRenderer = renderer;
